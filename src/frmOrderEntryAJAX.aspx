@@ -1,0 +1,1 @@
+<%@ Page Language="C#" Src="frmOrderEntryAJAX.aspx.cs" Inherits="MF_frmOrderEntryAJAX" %>
