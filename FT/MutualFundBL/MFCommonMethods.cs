@@ -7,7 +7,7 @@ namespace FT.MutualFundBL
 {
     public static class MFCommonMethods
     {
-        internal const string AMCWiseSchemeSql =
+        private const string AMCWiseSchemeSql =
             "SELECT DISTINCT s.sschemename, s.nschemecode FROM scheme s JOIN xplaza_scheme x ON x.nschemecode = s.nschemecode " +
             "WHERE s.samccode = @p0 AND x.sxplazagroupid = @p1 AND s.nschemecode <> @p2 ORDER BY s.nschemecode";
 
