@@ -183,9 +183,11 @@ namespace FT.MutualFundBL
             {
                 DataTable minimum = DataAccess.Query(conString, "SELECT nminpurchaseamountfornewinvestors, naddininvestmentamountforexistinginvestors " +
                     "FROM purchase_setting WHERE nschemecode = @p0 AND nexchangecode = @p1", Convert.ToInt32(details.SchemeCode), details.ExchangeCode).Tables[0];
-                if (minimum.Rows.Count > 0 && details.Amount < Convert.ToDouble(minimum.Rows[0][details.FolioNo.Length == 0 ? 0 : 1]))
+                // The new-investor minimum without a folio, the additional one with a folio.
+                object least = minimum.Rows.Count > 0 ? minimum.Rows[0][details.FolioNo.Length == 0 ? 0 : 1] : null;
+                if (least != null && details.Amount < Convert.ToDouble(least))
                 {
-                    messages.Add("The amount is below the scheme's minimum of " + minimum.Rows[0][details.FolioNo.Length == 0 ? 0 : 1] + ".");
+                    messages.Add("The amount is below the scheme's minimum of " + least + ".");
                 }
             }
             else if (type == AllocationType.SIP || type == AllocationType.SWP || type == AllocationType.STPOut)
