@@ -272,7 +272,7 @@ public partial class MF_frmOrderEntryAJAX : FT.BasePage, System.Web.SessionState
             }
         }
 
-        if (response.ResponseDataset.Tables.Count > 10 && response.ResponseDataset.Tables[11].Rows.Count > 0)
+        if (response.ResponseDataset.Tables.Count > 11 && response.ResponseDataset.Tables[11].Rows.Count > 0)
         {
             strEUINExchList = GetEUINDetailsForUserJSONString(response.ResponseDataset.Tables[(int)TradeTableIndex.EUINExchangeList]);
         }
@@ -1027,7 +1027,7 @@ public partial class MF_frmOrderEntryAJAX : FT.BasePage, System.Web.SessionState
         //Checking ODIN USER AVAILABLE NOT
         GenericResponse response1 = FT.MutualFundBL.MFManager.CheckODINUser(dicTrans[(int)ParamIndex.UserId], dicTrans[(int)ParamIndex.GroupId], SessionManager.GetLoggedinUser.UserInfo.MFConString);
         int iODIN;
-        if (response1.ResponseDataset.Tables[0].Rows[0]["bODINUser"].ToString().ToUpper() == "TRUE")
+        if (response1.ResponseDataset.Tables[0].Rows.Count > 0 && response1.ResponseDataset.Tables[0].Rows[0]["bODINUser"].ToString().ToUpper() == "TRUE")
         {
             iODIN = 1;
         }
@@ -1066,17 +1066,17 @@ public partial class MF_frmOrderEntryAJAX : FT.BasePage, System.Web.SessionState
             }
         }
 
-        if (response.ResponseDataset.Tables.Count > 10 && response.ResponseDataset.Tables[11].Rows.Count > 0)
+        if (response.ResponseDataset.Tables.Count > 11 && response.ResponseDataset.Tables[11].Rows.Count > 0)
         {
             strEUINExchList = GetEUINDetailsForUserJSONString(response.ResponseDataset.Tables[(int)TradeTableIndex.EUINExchangeList]);
         }
 
-        if (response.ResponseDataset.Tables.Count > 11 && response.ResponseDataset.Tables[12].Rows.Count > 0)
+        if (response.ResponseDataset.Tables.Count > 12 && response.ResponseDataset.Tables[12].Rows.Count > 0)
         {
             strBankList = GetBankDetailsForUserJSONString(response.ResponseDataset.Tables[(int)TradeTableIndex.UserBankInfoList]);
         }
 
-        if (response.ResponseDataset.Tables.Count > 12 && response.ResponseDataset.Tables[13].Rows.Count > 0)
+        if (response.ResponseDataset.Tables.Count > 13 && response.ResponseDataset.Tables[13].Rows.Count > 0)
         {
             strBrokerage = GetBrokerageForUserJSONString(response.ResponseDataset.Tables[(int)TradeTableIndex.UserBrokerageInfo]);
         }
