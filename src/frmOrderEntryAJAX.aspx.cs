@@ -12,27 +12,8 @@ using FT.TradingBL;
 using System.Linq;
 using System.Web;
 
-public partial class MF_frmOrderEntryAJAX : FT.BasePage, System.Web.SessionState.IRequiresSessionState
+public partial class MF_frmOrderEntryAJAX : FT.BasePage
 {
-    #region Properties
-
-    protected new System.Web.Profile.DefaultProfile Profile
-    {
-        get
-        {
-            return (System.Web.Profile.DefaultProfile)this.Context.Profile;
-        }
-    }
-
-    protected new ASP.global_asax ApplicationInstance
-    {
-        get
-        {
-            return (ASP.global_asax)this.Context.ApplicationInstance;
-        }
-    }
-
-    #endregion
     #region Dictionay Mapping
 
     Dictionary<int, string> dicTrans = new Dictionary<int, string>();

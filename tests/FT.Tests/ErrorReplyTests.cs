@@ -9,7 +9,7 @@ namespace FT.Tests
         private static string ErrorLogPath()
         {
             var folder = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!File.Exists(Path.Combine(folder.FullName, "src", "Global.asax")))
+            while (!File.Exists(Path.Combine(folder.FullName, "src", "frmOrderEntryAJAX.aspx")))
             {
                 folder = folder.Parent;
             }
