@@ -253,7 +253,7 @@ public partial class MF_frmOrderEntryAJAX : FT.BasePage
             }
         }
 
-        if (response.ResponseDataset.Tables.Count > 11 && response.ResponseDataset.Tables[11].Rows.Count > 0)
+        if (response.ResponseDataset.Tables.Count > (int)TradeTableIndex.EUINExchangeList && response.ResponseDataset.Tables[(int)TradeTableIndex.EUINExchangeList].Rows.Count > 0)
         {
             strEUINExchList = GetEUINDetailsForUserJSONString(response.ResponseDataset.Tables[(int)TradeTableIndex.EUINExchangeList]);
         }
@@ -280,7 +280,7 @@ public partial class MF_frmOrderEntryAJAX : FT.BasePage
 
         User objUser = new User(dicTrans[(int)ParamIndex.UserId], sGroupId);
         string ClientName = objUser.FirstName.Trim() + " " + objUser.LastName.Trim();
-        string transMode = response.ResponseDataset.Tables[0].Rows[0]["sTransactionMode"].ToString();
+        string transMode = response.ResponseDataset.Tables[(int)TradeTableIndex.MFSchemeMaster].Rows[0]["sTransactionMode"].ToString();
         // verify whether the Route is valid for the BSE Trans Mode
         bool blnIsBSEPhysical = true;
         string strBSEMode = string.Empty;
@@ -1047,24 +1047,24 @@ public partial class MF_frmOrderEntryAJAX : FT.BasePage
             }
         }
 
-        if (response.ResponseDataset.Tables.Count > 11 && response.ResponseDataset.Tables[11].Rows.Count > 0)
+        if (response.ResponseDataset.Tables.Count > (int)TradeTableIndex.EUINExchangeList && response.ResponseDataset.Tables[(int)TradeTableIndex.EUINExchangeList].Rows.Count > 0)
         {
             strEUINExchList = GetEUINDetailsForUserJSONString(response.ResponseDataset.Tables[(int)TradeTableIndex.EUINExchangeList]);
         }
 
-        if (response.ResponseDataset.Tables.Count > 12 && response.ResponseDataset.Tables[12].Rows.Count > 0)
+        if (response.ResponseDataset.Tables.Count > (int)TradeTableIndex.UserBankInfoList && response.ResponseDataset.Tables[(int)TradeTableIndex.UserBankInfoList].Rows.Count > 0)
         {
             strBankList = GetBankDetailsForUserJSONString(response.ResponseDataset.Tables[(int)TradeTableIndex.UserBankInfoList]);
         }
 
-        if (response.ResponseDataset.Tables.Count > 13 && response.ResponseDataset.Tables[13].Rows.Count > 0)
+        if (response.ResponseDataset.Tables.Count > (int)TradeTableIndex.UserBrokerageInfo && response.ResponseDataset.Tables[(int)TradeTableIndex.UserBrokerageInfo].Rows.Count > 0)
         {
             strBrokerage = GetBrokerageForUserJSONString(response.ResponseDataset.Tables[(int)TradeTableIndex.UserBrokerageInfo]);
         }
 
         User objUser = new User(dicTrans[(int)ParamIndex.UserId], dicTrans[(int)ParamIndex.GroupId]);
         string ClientName = objUser.FirstName.Trim() + " " + objUser.LastName.Trim();
-        string transMode = response.ResponseDataset.Tables[0].Rows[0]["sTransactionMode"].ToString();
+        string transMode = response.ResponseDataset.Tables[(int)TradeTableIndex.MFSchemeMaster].Rows[0]["sTransactionMode"].ToString();
         // verify whether the Route is valid for the BSE Trans Mode
         bool blnIsBSEPhysical = true;
         string strBSEMode = string.Empty;
@@ -1441,7 +1441,7 @@ public partial class MF_frmOrderEntryAJAX : FT.BasePage
         objTransactionDetails.MandateId = Convert.ToString(dicTrans[(int)ParamIndex.MandateId]);
 
         if (objTransactionDetails.TransactionType == AllocationType.SIP 
-            && exchangeCode == 3)
+            && exchangeCode == (int)Exchange.BSEStAR)
         {
             objTransactionDetails.SubTransactionType = Convert.ToString(dicTrans[(int)ParamIndex.TransactionType]) =="I"?"ISIP":"XSIP";
             objTransactionDetails.MandateBalAmount = Convert.ToDouble(dicTrans[(int)ParamIndex.MandateBalAmount]);
