@@ -427,7 +427,7 @@ public partial class MF_frmOrderEntryAJAX : FT.BasePage
                         if (Convert.ToString(response.ResponseDataset.Tables[2].Rows[i]["nSchemeCode"]) != dicTrans[(int)ParamIndex.SchemeCode])
                         {
                             //Purne the row if requested schcd alone is not found
-                            ((DataTable)response.ResponseDataset.Tables[2]).Rows.RemoveAt(i);
+                            response.ResponseDataset.Tables[2].Rows.RemoveAt(i);
                         }
                     }
                     dtSchemePlanDetails = response.ResponseDataset.Tables[2];
@@ -693,8 +693,8 @@ public partial class MF_frmOrderEntryAJAX : FT.BasePage
         if (nExchangeId == (int)Exchange.RTA)
         {
             strExchangeJson.Append("{");
-            strExchangeJson.Append("\"ExchId\": \"" + ((Int16)Exchange.RTA).ToString() + "\",");
-            strExchangeJson.Append("\"ExchName\": \"" + "RTA".ToString() + "\"");
+            strExchangeJson.Append("\"ExchId\": \"" + ((int)Exchange.RTA).ToString() + "\",");
+            strExchangeJson.Append("\"ExchName\": \"RTA\"");
 
             strExchangeJson.Append("}");
         }
@@ -702,15 +702,15 @@ public partial class MF_frmOrderEntryAJAX : FT.BasePage
         {
             strExchangeJson.Append("{");
             strExchangeJson.Append("\"ExchId\": \"" + ((int)Exchange.NSEFPO).ToString() + "\",");
-            strExchangeJson.Append("\"ExchName\": \"" + "NSE".ToString() + "\"");
+            strExchangeJson.Append("\"ExchName\": \"NSE\"");
 
             strExchangeJson.Append("}");
         }
         else
         {
             strExchangeJson.Append("{");
-            strExchangeJson.Append("\"ExchId\": \"" + ((Int32)Exchange.BSEStAR).ToString() + "\",");
-            strExchangeJson.Append("\"ExchName\": \"" + "BSE".ToString() + "\"");
+            strExchangeJson.Append("\"ExchId\": \"" + ((int)Exchange.BSEStAR).ToString() + "\",");
+            strExchangeJson.Append("\"ExchName\": \"BSE\"");
 
             strExchangeJson.Append("}");
         }
@@ -1433,23 +1433,24 @@ public partial class MF_frmOrderEntryAJAX : FT.BasePage
             objTransactionDetails.NAVIndex = Convert.ToDouble(dicTrans[(int)ParamIndex.Trigger]);
         }
 
-        objTransactionDetails.EUINCode = Convert.ToString(dicTrans[(int)ParamIndex.EUINCode]);
-        objTransactionDetails.EUINDeclaration = Convert.ToString(dicTrans[(int)ParamIndex.EUINDeclaration]);
-        objTransactionDetails.BankId = Convert.ToString(dicTrans[(int)ParamIndex.BankId]);
-        objTransactionDetails.BankAccountNo = Convert.ToString(dicTrans[(int)ParamIndex.BankAccountNo]);
-        objTransactionDetails.BSEUCCMode = Convert.ToString(dicTrans[(int)ParamIndex.BSEUCCMode]);
-        objTransactionDetails.MandateId = Convert.ToString(dicTrans[(int)ParamIndex.MandateId]);
+        objTransactionDetails.EUINCode = dicTrans[(int)ParamIndex.EUINCode];
+        objTransactionDetails.EUINDeclaration = dicTrans[(int)ParamIndex.EUINDeclaration];
+        objTransactionDetails.BankId = dicTrans[(int)ParamIndex.BankId];
+        objTransactionDetails.BankAccountNo = dicTrans[(int)ParamIndex.BankAccountNo];
+        objTransactionDetails.BSEUCCMode = dicTrans[(int)ParamIndex.BSEUCCMode];
+        objTransactionDetails.MandateId = dicTrans[(int)ParamIndex.MandateId];
 
         if (objTransactionDetails.TransactionType == AllocationType.SIP 
             && exchangeCode == (int)Exchange.BSEStAR)
         {
-            objTransactionDetails.SubTransactionType = Convert.ToString(dicTrans[(int)ParamIndex.TransactionType]) =="I"?"ISIP":"XSIP";
+            objTransactionDetails.SubTransactionType = dicTrans[(int)ParamIndex.TransactionType] =="I"?"ISIP":"XSIP";
             objTransactionDetails.MandateBalAmount = Convert.ToDouble(dicTrans[(int)ParamIndex.MandateBalAmount]);
             objTransactionDetails.SIPFirstOrderToday = Convert.ToBoolean(dicTrans[(int)ParamIndex.SIPFirstOrderToday]);
         }
 
         objResponse = MFManager.SubmitTransaction(objTransactionDetails, ConfigManager.XPLAZA_STATUS);
-        objResponse.ResponseCode=objTransactionDetails.MFTransactionID;        return objResponse;
+        objResponse.ResponseCode=objTransactionDetails.MFTransactionID;
+        return objResponse;
     }
 
 }
