@@ -153,7 +153,7 @@ public partial class MF_frmOrderEntryAJAX : FT.BasePage
         GenericResponse response = MFManager.GetODINIndexValue(exchCode, SessionManager.GetLoggedinUser.UserInfo.OFConString, indexId);
         DataTable dtIndexValueDetails = response.ResponseDataset.Tables[0];
 
-        StringBuilder IndexListString = new StringBuilder();
+        StringBuilder IndexValueString = new StringBuilder();
         if (dtIndexValueDetails != null && dtIndexValueDetails.Rows.Count > 0)
         {
             StringBuilder strDetailsString = new StringBuilder();
@@ -172,9 +172,9 @@ public partial class MF_frmOrderEntryAJAX : FT.BasePage
                 strDetailsString.Append("},");
             }
             strDetailsString.Append("}");
-            IndexListString.Append(strDetailsString.ToString());
+            IndexValueString.Append(strDetailsString.ToString());
         }
-        return IndexListString.ToString();
+        return IndexValueString.ToString();
     }
     #endregion ODIN
     /// <summary>
@@ -302,11 +302,11 @@ public partial class MF_frmOrderEntryAJAX : FT.BasePage
         {
             strMandateDets = GetMandateDetailsForUserJSONString(response.ResponseDataset.Tables[15]);
         }
-        int strGatewayStatus = -1;
-        int strBSEUCC = (int)objUser.BSEUCCMode;
+        int iGatewayStatus = -1;
+        int iBSEUCC = (int)objUser.BSEUCCMode;
         if (MFConfigManager.MF_BSE_STARMF_ONLINE_MODE == "ON")
         {
-            strGatewayStatus = Convert.ToInt32(response.ResponseDataset.Tables[14].Rows[0]["nGatewayStatus"]);
+            iGatewayStatus = Convert.ToInt32(response.ResponseDataset.Tables[14].Rows[0]["nGatewayStatus"]);
         }
 
         StringBuilder strJSon = new StringBuilder();
@@ -319,8 +319,8 @@ public partial class MF_frmOrderEntryAJAX : FT.BasePage
         strJSon.Append("\"ClientName\": \"" + ClientName + "\",");
         strJSon.Append("\"bBSEPhysicalTransMode\": \"" + Convert.ToInt32(blnIsBSEPhysical) + "\",");
         strJSon.Append("\"nBSETransMode\": \"" + strBSEMode + "\",");
-        strJSon.Append("\"nGatewayStatus\": \"" + strGatewayStatus + "\",");
-        strJSon.Append("\"nBSEUCC\": \"" + strBSEUCC + "\"");
+        strJSon.Append("\"nGatewayStatus\": \"" + iGatewayStatus + "\",");
+        strJSon.Append("\"nBSEUCC\": \"" + iBSEUCC + "\"");
         if (sFolioNoListJSON.Length > 0)
         {
             strJSon.Append("," + sFolioNoListJSON);
@@ -562,7 +562,7 @@ public partial class MF_frmOrderEntryAJAX : FT.BasePage
                 if (dtSchemeTransDetails != null && dtSchemeTransDetails.Rows.Count > 0)
                 {
                     StringBuilder strSIPStartDates = new StringBuilder();
-                    string TransMode = string.Empty;
+                    string strStartDate = string.Empty;
                     strSIPStartDates.Append("SysDetails: [");
                     for (int i = 0; i < dtSchemeTransDetails.Rows.Count; i++)
                     {
@@ -571,17 +571,16 @@ public partial class MF_frmOrderEntryAJAX : FT.BasePage
                             && Convert.ToString(drSchemeDetails["sExchangeName"]) == "BSE"
                             && dtSchemeTransDetails.Rows[i]["Frequency"].ToString() == "D")
                         {
-                            DateTime sDate = DateTime.Now;
-                            TransMode = sDate.Date.ToString("dd");
+                            strStartDate = DateTime.Now.Date.ToString("dd");
                         }
                         else
                         {
-                            TransMode = Convert.ToString(dtSchemeTransDetails.Rows[i]["StartDate"]) == string.Empty ? "0" :
+                            strStartDate = Convert.ToString(dtSchemeTransDetails.Rows[i]["StartDate"]) == string.Empty ? "0" :
                                 Convert.ToString(dtSchemeTransDetails.Rows[i]["StartDate"]);
                         }
                         strSIPStartDates.Append("{");
                         strSIPStartDates.Append("\"Freq\": \"" + dtSchemeTransDetails.Rows[i]["Frequency"].ToString() + "\",");
-                        strSIPStartDates.Append("\"Dates\": \"" + MFCommonMethods.GetAllowedDatesString(TransMode, SessionManager.GetLoggedinUser.UserInfo.MFConString) + "\",");
+                        strSIPStartDates.Append("\"Dates\": \"" + MFCommonMethods.GetAllowedDatesString(strStartDate, SessionManager.GetLoggedinUser.UserInfo.MFConString) + "\",");
                         strSIPStartDates.Append("\"Amount\": \"" + dtSchemeTransDetails.Rows[i]["MinInstallmentAmount"].ToString() + "\",");
                         strSIPStartDates.Append("\"Dues\": \"" + dtSchemeTransDetails.Rows[i]["MinNoOfInstallment"].ToString() + "\"");
 
@@ -1086,11 +1085,11 @@ public partial class MF_frmOrderEntryAJAX : FT.BasePage
         {
             strMandateDets = GetMandateDetailsForUserJSONString(response.ResponseDataset.Tables[15]);
         }
-        int strGatewayStatus = -1;
-        int strBSEUCC = (int)objUser.BSEUCCMode;
+        int iGatewayStatus = -1;
+        int iBSEUCC = (int)objUser.BSEUCCMode;
         if (MFConfigManager.MF_BSE_STARMF_ONLINE_MODE == "ON")
         {
-            strGatewayStatus = Convert.ToInt32(response.ResponseDataset.Tables[14].Rows[0]["nGatewayStatus"]);
+            iGatewayStatus = Convert.ToInt32(response.ResponseDataset.Tables[14].Rows[0]["nGatewayStatus"]);
         }
         // To Prepare the Response String
         StringBuilder strJSon = new StringBuilder();
@@ -1102,8 +1101,8 @@ public partial class MF_frmOrderEntryAJAX : FT.BasePage
         strJSon.Append("\"ClientName\": \"" + ClientName + "\",");
         strJSon.Append("\"bBSEPhysicalTransMode\": \"" + Convert.ToInt32(blnIsBSEPhysical) + "\",");
         strJSon.Append("\"nBSETransMode\": \"" + strBSEMode + "\",");
-        strJSon.Append("\"nGatewayStatus\": \"" + strGatewayStatus + "\",");
-        strJSon.Append("\"nBSEUCC\": \"" + strBSEUCC + "\"");
+        strJSon.Append("\"nGatewayStatus\": \"" + iGatewayStatus + "\",");
+        strJSon.Append("\"nBSEUCC\": \"" + iBSEUCC + "\"");
         if (sFolioNoListJSON.Length > 0)
         {
             strJSon.Append("," + sFolioNoListJSON);
