@@ -17,7 +17,7 @@ namespace FT.Tests
         }
 
         [Fact]
-        public void Job8_AFailingRequestAnswersMF126AndIsLogged()
+        public void AFailingRequestAnswersMF126AndIsLogged()
         {
             string log = ErrorLogPath();
             long before = File.Exists(log) ? new FileInfo(log).Length : 0;

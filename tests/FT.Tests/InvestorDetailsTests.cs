@@ -8,7 +8,7 @@ namespace FT.Tests
         private const string Client = "2=|3=|4=1|40=204040|39=MF01|6=|7=P|8=";
 
         [Fact]
-        public void Job2_GetDetailsAnswersTheClientsFoliosExchangesEUINsAndMandates()
+        public void GetDetailsAnswersTheClientsFoliosExchangesEUINsAndMandates()
         {
             string answer = new Site("C1001", "G1").Call("1=2|5=P|" + Client);
 
@@ -20,7 +20,7 @@ namespace FT.Tests
         }
 
         [Fact]
-        public void Job3_AMCDetailsAnswerBanksBrokerageAndTheStoredOrder()
+        public void AMCDetailsAnswerBanksBrokerageAndTheStoredOrder()
         {
             string answer = new Site("C1001", "G1").Call("1=3|5=SIP|9=1|10=NORMAL|11=|" + Client.Replace("8=", "8=1"));
 

@@ -9,14 +9,14 @@ namespace FT.Tests
         private const string Purchase = "4=1|40=204040|5=P|9=0|6=";
 
         [Fact]
-        public void Job4_SubmitChecksAValidPurchaseAndSumsItUp()
+        public void SubmitChecksAValidPurchaseAndSumsItUp()
         {
             Assert.Equal("{\"ErrorFlag\": \"1\",\"MsgList\": \"<br/><li>P of 6000.00 in Alpha Equity Fund - Growth\",\"GroupId\": \"G1\"}",
                 site.Call("1=4|15=S|16=6000|" + Purchase + "|" + Site.Order));
         }
 
         [Fact]
-        public void Job5_ConfirmPlacesThePurchaseAndJob3ShowsItBack()
+        public void ConfirmPlacesThePurchaseAndAMCDetailsShowItBack()
         {
             string orderNo = site.Place("16=6000|" + Purchase);
             Assert.NotEqual("", orderNo);

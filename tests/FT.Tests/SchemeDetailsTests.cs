@@ -7,7 +7,7 @@ namespace FT.Tests
         private readonly Site site = new Site("C1001", "G1");
 
         [Fact]
-        public void Job1_PurchaseAnswersSchemeLimitsPlansAndExchange()
+        public void PurchaseAnswersSchemeLimitsPlansAndExchange()
         {
             string answer = site.Call("1=1|4=1|40=204040|5=P");
 
