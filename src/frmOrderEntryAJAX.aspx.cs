@@ -1162,7 +1162,6 @@ public partial class MF_frmOrderEntryAJAX : FT.BasePage
     #region Place Order
     private string OnSubmitClick()
     {
-        string strUserid = string.Empty;
         string sGroupId = string.Empty;
         bool blnValidRoute = true;
         string strMsg = string.Empty;
@@ -1175,7 +1174,6 @@ public partial class MF_frmOrderEntryAJAX : FT.BasePage
             //variable for 248132//
             Page page = new Page();
             UserControls_ClientIdUC ucUserControls = ((UserControls_ClientIdUC)page.LoadControl("~/UserControls/ClientIdSearchUC.ascx"));
-            strUserid = dicTrans[(int)ParamIndex.UserId];
             sGroupId = dicTrans[(int)ParamIndex.GroupId];
             // To Validate the UserId + GroupId Combination
             if (!ucUserControls.ValidateClientId(dicTrans[(int)ParamIndex.UserId], dicTrans[(int)ParamIndex.GroupId]))
@@ -1201,7 +1199,6 @@ public partial class MF_frmOrderEntryAJAX : FT.BasePage
         }
         else
         {
-            strUserid = SessionManager.GetLoggedinUser.UserId;
             sGroupId = SessionManager.GetLoggedinUser.GroupId;
         }
 
